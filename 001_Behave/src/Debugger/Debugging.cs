@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Timers;
 using Behave.NewAssets;
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 using Timer = System.Timers.Timer;
 
 namespace Behave.Debugger

@@ -1,5 +1,6 @@
 using System;
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;

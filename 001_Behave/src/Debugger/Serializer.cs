@@ -160,12 +160,12 @@ namespace Behave.Debugger {
 			}
 			bool invert = obj.m_Invert;
 			if(invert) {
-				ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 				ProtoWriter.WriteBoolean(invert, writer);
 			}
 			bool instant = obj.m_Instant;
 			if(instant) {
-				ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
 				ProtoWriter.WriteBoolean(instant, writer);
 			}
 			string context = obj.m_Context;
@@ -700,7 +700,7 @@ namespace Behave.Debugger {
 			if(obj.GetType() != typeof(Parallel)) TypeModel.ThrowUnexpectedSubtype(typeof(Parallel), obj.GetType());
 			ComponentCompletionType componentCompletion = obj.m_ComponentCompletion;
 			if(componentCompletion != default(ComponentCompletionType)) {
-				ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 				// Wire values are fixed per member and do not follow the enum's numeric values:
 				// One is 1 and All is 2. Renumbering the enum keeps the format, and a value with
 				// no case throws rather than writing an unknown number.
@@ -712,7 +712,7 @@ namespace Behave.Debugger {
 			}
 			ChildCompletionType childCompletion = obj.m_ChildCompletion;
 			if(childCompletion != default(ChildCompletionType)) {
-				ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 				// ChildCompletionType uses 0, 1 and 2 on the wire. Success writes 0 only if it is
 				// not the default, since the default is skipped above.
 				switch(childCompletion) {
@@ -911,7 +911,7 @@ namespace Behave.Debugger {
 		/// </summary>
 		private static void Write(AddAgent obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(AddAgent)) TypeModel.ThrowUnexpectedSubtype(typeof(AddAgent), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			string name = obj.Name;
 			if(name != null) {
@@ -956,12 +956,12 @@ namespace Behave.Debugger {
 		/// </summary>
 		private static void Write(AddAgentTrees obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(AddAgentTrees)) TypeModel.ThrowUnexpectedSubtype(typeof(AddAgentTrees), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			int[] treeIDs = obj.TreeIDs;
 			if(treeIDs != null) {
 				foreach(int treeID in treeIDs) {
-					ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+					ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 					ProtoWriter.WriteInt32(treeID, writer);
 				}
 			}
@@ -992,7 +992,7 @@ namespace Behave.Debugger {
 					}
 					else {
 						SubItemToken token = ProtoReader.StartSubItem(reader);
-						while(ProtoReader.HasSubValue(WireType.Varint, reader)) {
+						while(ProtoReader.HasSubValue(WireType.Variant, reader)) {
 							values.Add(reader.ReadInt32());
 						}
 						ProtoReader.EndSubItem(token, reader);
@@ -1018,9 +1018,9 @@ namespace Behave.Debugger {
 
 		private static void Write(AddBreakPoint obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(AddBreakPoint)) TypeModel.ThrowUnexpectedSubtype(typeof(AddBreakPoint), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ComponentID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -1045,16 +1045,16 @@ namespace Behave.Debugger {
 
 		private static void Write(AddOverride obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(AddOverride)) TypeModel.ThrowUnexpectedSubtype(typeof(AddOverride), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
 			string name = obj.Name;
 			if(name != null) {
 				ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
 				ProtoWriter.WriteString(name, writer);
 			}
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.Value, writer);
-			ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(obj.Enabled, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -1092,7 +1092,7 @@ namespace Behave.Debugger {
 
 		private static void Write(AddTree obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(AddTree)) TypeModel.ThrowUnexpectedSubtype(typeof(AddTree), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			string name = obj.Name;
 			if(name != null) {
@@ -1234,7 +1234,7 @@ namespace Behave.Debugger {
 				ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
 				ProtoWriter.WriteBytes(ip, writer);
 			}
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.Port, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -1284,12 +1284,12 @@ namespace Behave.Debugger {
 			}
 			bool control = obj.m_Control;
 			if(control) {
-				ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 				ProtoWriter.WriteBoolean(control, writer);
 			}
 			bool enabled = obj.m_Enabled;
 			if(enabled) {
-				ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
 				ProtoWriter.WriteBoolean(enabled, writer);
 			}
 		}
@@ -1335,12 +1335,12 @@ namespace Behave.Debugger {
 			// the constructor sets.
 			bool autoLaunch = obj.m_AutoLaunch;
 			if(autoLaunch) {
-				ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 				ProtoWriter.WriteBoolean(autoLaunch, writer);
 			}
 			int defaultFrequency = obj.m_DefaultFrequency;
 			if(defaultFrequency != 0) {
-				ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 				ProtoWriter.WriteInt32(defaultFrequency, writer);
 			}
 		}
@@ -1517,7 +1517,7 @@ namespace Behave.Debugger {
 		private static void Write(MessageContainer obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(MessageContainer)) TypeModel.ThrowUnexpectedSubtype(typeof(MessageContainer), obj.GetType());
 			MessageType type = obj.Type;
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			// The wire numbers 0 to 16 are part of the protocol between debugger and game. Both
 			// ends must map them the same way whatever the enum's own values are.
 			switch(type) {
@@ -1844,7 +1844,7 @@ namespace Behave.Debugger {
 			ParameterType type = obj.m_Type;
 			// A default type is not written. Context writes 0 only if it is not the enum default.
 			if(type != default(ParameterType)) {
-				ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 				switch(type) {
 					case ParameterType.Context: ProtoWriter.WriteInt32(0, writer); break;
 					case ParameterType.String: ProtoWriter.WriteInt32(1, writer); break;
@@ -1986,7 +1986,7 @@ namespace Behave.Debugger {
 
 		private static void Write(RemoveAgent obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(RemoveAgent)) TypeModel.ThrowUnexpectedSubtype(typeof(RemoveAgent), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2010,9 +2010,9 @@ namespace Behave.Debugger {
 
 		private static void Write(RemoveBreakPoint obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(RemoveBreakPoint)) TypeModel.ThrowUnexpectedSubtype(typeof(RemoveBreakPoint), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ComponentID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2037,7 +2037,7 @@ namespace Behave.Debugger {
 
 		private static void Write(RemoveOverride obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(RemoveOverride)) TypeModel.ThrowUnexpectedSubtype(typeof(RemoveOverride), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
 			string name = obj.Name;
 			if(name != null) {
@@ -2074,7 +2074,7 @@ namespace Behave.Debugger {
 
 		private static void Write(RemoveTree obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(RemoveTree)) TypeModel.ThrowUnexpectedSubtype(typeof(RemoveTree), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2098,7 +2098,7 @@ namespace Behave.Debugger {
 
 		private static void Write(ResetTree obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(ResetTree)) TypeModel.ThrowUnexpectedSubtype(typeof(ResetTree), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2122,9 +2122,9 @@ namespace Behave.Debugger {
 
 		private static void Write(SetTreePlugged obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(SetTreePlugged)) TypeModel.ThrowUnexpectedSubtype(typeof(SetTreePlugged), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(obj.Plugged, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2149,7 +2149,7 @@ namespace Behave.Debugger {
 
 		private static void Write(TickTree obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(TickTree)) TypeModel.ThrowUnexpectedSubtype(typeof(TickTree), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2271,11 +2271,11 @@ namespace Behave.Debugger {
 
 		private static void Write(UpdateBreakPoint obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(UpdateBreakPoint)) TypeModel.ThrowUnexpectedSubtype(typeof(UpdateBreakPoint), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ComponentID, writer);
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(obj.Enabled, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2301,16 +2301,16 @@ namespace Behave.Debugger {
 
 		private static void Write(UpdateOverride obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(UpdateOverride)) TypeModel.ThrowUnexpectedSubtype(typeof(UpdateOverride), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.TreeID, writer);
 			string name = obj.Name;
 			if(name != null) {
 				ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
 				ProtoWriter.WriteString(name, writer);
 			}
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.Value, writer);
-			ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(obj.Enabled, writer);
 			ProtoWriter.AppendExtensionData(obj, writer);
 		}
@@ -2352,11 +2352,11 @@ namespace Behave.Debugger {
 		/// </summary>
 		private static void Write(UpdateTree obj, ProtoWriter writer) {
 			if(obj.GetType() != typeof(UpdateTree)) TypeModel.ThrowUnexpectedSubtype(typeof(UpdateTree), obj.GetType());
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ID, writer);
-			ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
 			ProtoWriter.WriteInt32(obj.ActiveComponentID, writer);
-			ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
 			ProtoWriter.WriteBoolean(obj.Plugged, writer);
 			UpdateTree subtreeUpdate = obj.SubtreeUpdate;
 			if(subtreeUpdate != null) {
@@ -2411,7 +2411,7 @@ namespace Behave.Debugger {
 			// A zero version is not written, so it reads back as whatever the constructor sets.
 			int version = obj.m_Version;
 			if(version != 0) {
-				ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+				ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 				ProtoWriter.WriteInt32(version, writer);
 			}
 		}
@@ -2439,7 +2439,7 @@ namespace Behave.Debugger {
 		/// two forms disagree.
 		/// </summary>
 		private static void Write(ComponentCompletionType obj, ProtoWriter writer) {
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			switch(obj) {
 				case ComponentCompletionType.One: ProtoWriter.WriteInt32(1, writer); break;
 				case ComponentCompletionType.All: ProtoWriter.WriteInt32(2, writer); break;
@@ -2463,7 +2463,7 @@ namespace Behave.Debugger {
 		}
 
 		private static void Write(ChildCompletionType obj, ProtoWriter writer) {
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			switch(obj) {
 				case ChildCompletionType.Success: ProtoWriter.WriteInt32(0, writer); break;
 				case ChildCompletionType.Failure: ProtoWriter.WriteInt32(1, writer); break;
@@ -2485,7 +2485,7 @@ namespace Behave.Debugger {
 		}
 
 		private static void Write(MessageType obj, ProtoWriter writer) {
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			switch(obj) {
 				case MessageType.BroadcastAvailable: ProtoWriter.WriteInt32(0, writer); break;
 				case MessageType.InitialStateEnd: ProtoWriter.WriteInt32(1, writer); break;
@@ -2538,7 +2538,7 @@ namespace Behave.Debugger {
 		}
 
 		private static void Write(ParameterType obj, ProtoWriter writer) {
-			ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
 			switch(obj) {
 				case ParameterType.Context: ProtoWriter.WriteInt32(0, writer); break;
 				case ParameterType.String: ProtoWriter.WriteInt32(1, writer); break;

@@ -1,0 +1,9 @@
+namespace Behave.Assets
+{
+	/// <summary>
+	/// An old-format interrupter.
+	/// </summary>
+	internal class Interrupter : DecoratorComponent
+	{
+	}
+}

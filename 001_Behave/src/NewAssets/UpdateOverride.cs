@@ -1,0 +1,23 @@
+using ProtoBuf;
+
+namespace Behave.NewAssets
+{
+	/// <summary>
+	/// Asks for an override's value or state to change.
+	/// </summary>
+	[ProtoContract(Name = @"UpdateOverride")]
+	public class UpdateOverride : ProtocolMessage
+	{
+		[ProtoMember(1, Name = @"TreeID")]
+		public int TreeID { get; set; }
+
+		[ProtoMember(2, Name = @"Name")]
+		public string Name { get; set; }
+
+		[ProtoMember(3, Name = @"Value")]
+		public int Value { get; set; }
+
+		[ProtoMember(4, Name = @"Enabled")]
+		public bool Enabled { get; set; }
+	}
+}

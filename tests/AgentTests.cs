@@ -30,27 +30,15 @@ public class AgentTests
 {
     public AgentTests() { EngineHost.Reset(); }
 
-    internal static GameObject Place(string name, string tag, float x)
-    {
-        var obj = new GameObject(name) { tag = tag };
-        obj.transform.position = new Vector3(x, 0, 0);
-        return obj;
-    }
-
-    static void Run(float seconds)
-    {
-        for (int i = 0; i < seconds * 60; i++) EngineHost.Step(1f / 60);
-    }
-
     [Fact]
     public void AnEnemyClosesInOnThePlayerAndAttacksOverAndOver()
     {
-        var player = Place("Player", "Player", 0);
-        var enemy = Place("Enemy", "Enemy", 5).AddComponent<RecordingFodder>();
+        var player = Scene.Place("Player", "Player", 0);
+        var enemy = Scene.Place("Enemy", "Enemy", 5).AddComponent<RecordingFodder>();
 
-        Run(2.5f);
+        Scene.Run(2.5f);
         Assert.Equal(2f, enemy.transform.position.x, 2);
-        Run(4);
+        Scene.Run(4);
 
         Assert.Matches("^(Acquire,Approach,)+Attack,(Acquire,Approach,)+Attack", string.Join(",", enemy.Calls));
         Assert.Equal(0.8f, enemy.transform.position.x, 2);
@@ -59,16 +47,16 @@ public class AgentTests
     [Fact]
     public void AFriendAttacksEnemiesButStopsAtValidatingThePlayer()
     {
-        Place("Player", "Player", 10);
-        Place("Foe", "Enemy", 2);
-        var friend = Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
-        Run(4);
+        Scene.Place("Player", "Player", 10);
+        Scene.Place("Foe", "Enemy", 2);
+        var friend = Scene.Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
+        Scene.Run(4);
         Assert.Matches("^(Acquire,Approach,)+Validate,Attack", string.Join(",", friend.Calls));
 
         EngineHost.Reset();
-        Place("Player", "Player", 1);
-        friend = Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
-        Run(4);
+        Scene.Place("Player", "Player", 1);
+        friend = Scene.Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
+        Scene.Run(4);
         Assert.Matches("^(Acquire,Approach,)+Validate,Acquire", string.Join(",", friend.Calls));
         Assert.DoesNotContain("Attack", friend.Calls);
     }

@@ -39,6 +39,7 @@ public class PlayerInput : MonoBehaviour {
 
             if (Input.GetKeyDown(strikeKeyCode) || Input.GetKeyDown(strikeKeyCodeCompat)) {
                 playerAnimations.SetStrikingAnimation();
+                swordGameObject.SetActive(true);
             }
             #endregion
         }

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_Previous = new HashSet<KeyCode>();
         internal static readonly Dictionary<int, float> s_ClipLengths = new Dictionary<int, float>();
         internal static int s_Building;
+        private static bool s_InFrame;
         private static readonly List<KeyValuePair<string, Action>> s_Scenes = new List<KeyValuePair<string, Action>>();
         private static readonly List<Action> s_PendingLoads = new List<Action>();
         private static readonly HashSet<Tuple<Collider2D, Collider2D>> s_Overlaps = new HashSet<Tuple<Collider2D, Collider2D>>();
@@ -91,7 +92,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs one frame: Start, physics and triggers, Update, coroutines, OnGUI, then the end of the
+        /// Runs one frame: Start, Update, coroutines, physics and triggers, OnGUI, then the end of the
         /// frame (scene loads and destruction).
         /// </summary>
         public static void Step(float deltaTime)
@@ -99,18 +100,19 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
+            s_InFrame = true;
             foreach (var behaviour in LiveBehaviours().Where(b => !b.m_Started).ToList())
             {
                 behaviour.m_Started = true;
                 var routine = Invoke(behaviour, "Start") as IEnumerator;
                 if (routine != null) StartCoroutine(behaviour, routine, null);
             }
-            Physics(deltaTime);
             foreach (var behaviour in LiveBehaviours().Where(b => b.m_Started).ToList())
             {
                 if (behaviour.gameObject.activeInHierarchy && !behaviour.m_Destroyed) Invoke(behaviour, "Update");
             }
             RunCoroutines();
+            Physics(deltaTime);
             GuiText.Clear();
             foreach (var behaviour in LiveBehaviours().ToList()) Invoke(behaviour, "OnGUI");
             var loads = s_PendingLoads.ToList();
@@ -121,6 +123,7 @@ namespace UnityEngine
             foreach (var obj in destroys) DestroyNow(obj);
             s_Previous.Clear();
             s_Previous.UnionWith(s_Held);
+            s_InFrame = false;
         }
 
         internal static void LoadScene(string name, int index)
@@ -217,9 +220,23 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>
+        /// Runs a coroutine to its next yield; one that throws is logged and stopped. Outside a frame,
+        /// the host's call counts as part of the next frame.
+        /// </summary>
         private static void Advance(Coroutine coroutine)
         {
-            if (!coroutine.m_Routine.MoveNext())
+            bool more;
+            try
+            {
+                more = coroutine.m_Routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (!more)
             {
                 coroutine.m_Done = true;
                 s_Coroutines.Remove(coroutine);
@@ -227,7 +244,7 @@ namespace UnityEngine
             }
             coroutine.m_Wait = coroutine.m_Routine.Current;
             coroutine.m_WaitStart = Time.time;
-            coroutine.m_WaitFrame = Time.frameCount;
+            coroutine.m_WaitFrame = Time.frameCount + (s_InFrame ? 0 : 1);
         }
 
         private static void RunCoroutines()

@@ -49,6 +49,14 @@ namespace Behave.Debugger
         public const string kBroadcastGroup = "224.168.100.2";
 
         /// <summary>
+        /// Where service broadcasts go: the BEHAVE_BROADCAST_GROUP setting, or kBroadcastGroup.
+        /// </summary>
+        public static string BroadcastGroup
+        {
+            get { return Environment.GetEnvironmentVariable("BEHAVE_BROADCAST_GROUP") ?? kBroadcastGroup; }
+        }
+
+        /// <summary>
         /// The editor build target group value of the WebPlayer platform.
         /// </summary>
         private const int kWebPlayerBuildTargetGroup = 2;
@@ -237,7 +245,8 @@ namespace Behave.Debugger
                         // A fresh socket for every port, since a socket whose Bind failed is
                         // closed and discarded.
                         s_Host = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                        s_Host.Bind(new IPEndPoint(GetLocalIP(), port));
+                        // Announced on this machine only, the service listens on this machine only.
+                        s_Host.Bind(new IPEndPoint(IPAddress.IsLoopback(IPAddress.Parse(BroadcastGroup)) ? IPAddress.Loopback : GetLocalIP(), port));
                         s_Host.Listen(kHostConnectionBacklog);
 
                         break;
@@ -281,15 +290,19 @@ namespace Behave.Debugger
                 var broadcastSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 try
                 {
-                    var group = IPAddress.Parse(kBroadcastGroup);
-                    broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(group));
+                    var group = IPAddress.Parse(BroadcastGroup);
+                    // Only a multicast group takes a membership; this machine's address needs none.
+                    if (!IPAddress.IsLoopback(group))
+                    {
+                        broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(group));
+                    }
                     // TTL 1 keeps the announcements inside the local subnet.
                     broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 1);
                     broadcastSocket.Connect(new IPEndPoint(group, kBroadcastPort));
                 }
                 catch(Exception e)
                 {
-                    Resources.LogError(string.Format("Exception when attempting to set up service broadcast ({0}:{1}): {2}", kBroadcastGroup, kBroadcastPort, e));
+                    Resources.LogError(string.Format("Exception when attempting to set up service broadcast ({0}:{1}): {2}", BroadcastGroup, kBroadcastPort, e));
                     
                     // On failure the timer stays null, so the next Update tries the broadcast
                     // setup again.
@@ -358,11 +371,12 @@ namespace Behave.Debugger
                 s_Broadcaster.Dispose();
             }
 
-            // After Close the socket no longer counts as bound, so the next VerifyService builds a
-            // new host.
+            // A closed socket may still report itself bound, so the host is dropped and the next
+            // VerifyService builds a new one.
             if(s_Host != null && s_Host.IsBound)
             {
                 s_Host.Close();
+                s_Host = null;
             }
         }
         

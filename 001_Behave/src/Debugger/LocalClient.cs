@@ -67,7 +67,7 @@ namespace Behave.Debugger
 
             changed |= m_UpdatedTrees.Count > 0;
             
-            foreach (int treeID in m_UpdatedTrees)
+            foreach (int treeID in m_UpdatedTrees.Where(id => GetTree(id) != null))
             {
                 foreach (Interface monitor in m_Monitors)
                 {

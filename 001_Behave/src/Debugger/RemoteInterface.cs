@@ -82,7 +82,24 @@ namespace Behave.Debugger
                 return;
             }
 
-            int read = m_Socket.EndReceive(result);
+            int read;
+            try
+            {
+                read = m_Socket.EndReceive(result);
+            }
+            catch (Exception)
+            {
+                // A closed socket, or a datagram refused by the far end: receiving ends here.
+                return;
+            }
+
+            if (read == 0)
+            {
+                // The peer closed the connection; receiving again would return at once, forever.
+                m_Socket.Close();
+                return;
+            }
+
             int i = 0;
             int length = 0;
 

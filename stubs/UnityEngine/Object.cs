@@ -158,6 +158,11 @@ namespace UnityEngine
 
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
+        public override string ToString()
+        {
+            return gameObject.name + " (" + GetType().FullName + ")";
+        }
+
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();

@@ -66,12 +66,12 @@ namespace Behave.Debugger
         }
 
         /// <summary>
-        /// A connection is dropped once silent for the timeout; a datagram socket, which only sends
-        /// the service broadcasts and never hears pings, is not.
+        /// A connection is dropped once silent for the timeout. A datagram socket only sends the
+        /// service broadcasts: it hears no pings, and a broadcast nobody received does not end it.
         /// </summary>
         public override bool Valid
         {
-            get { return m_Socket.Connected && (m_Socket.SocketType == SocketType.Dgram || (DateTime.Now - LastPing).TotalSeconds < kRemoteInterfaceTimeout); }
+            get { return m_Socket.SocketType == SocketType.Dgram || (m_Socket.Connected && (DateTime.Now - LastPing).TotalSeconds < kRemoteInterfaceTimeout); }
         }
 
         private void BeginReceive()

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Behave.Asset.KnightGame.Character;
 using Behave.Debugger;
@@ -69,27 +68,6 @@ static class Program
         Console.SetOut(console);
     }
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static GameObject Place(string name, string tag, float x, float y, Transform parent = null)
-    {
-        var obj = new GameObject(name) { tag = tag };
-        obj.transform.position = new Vector3(x, y, 0);
-        obj.transform.parent = parent;
-        return obj;
-    }
-
-    static BoxCollider2D Box(GameObject obj, float width, float height, bool trigger)
-    {
-        var box = obj.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(width, height);
-        box.isTrigger = trigger;
-        return box;
-    }
-
     static Func<string> BuildGame()
     {
         if (Environment.GetEnvironmentVariable("BEHAVE_BROADCAST_GROUP") == null)
@@ -103,37 +81,16 @@ static class Program
         {
             level = new GameObject("LevelLogic").AddComponent<LevelLogic>();
 
-            player = Place("Player", "Player", 0, -2.8f);
-            player.AddComponent<Rigidbody2D>().drag = 5;
-            Box(player, 0.8f, 0.8f, false);
-            var sprite = player.AddComponent<SpriteRenderer>();
-            sprite.sortingOrder = 1;
-            player.AddComponent<Animator>();
-            var animations = player.AddComponent<PlayerAnimations>();
-            var sword = Place("Sword", "Untagged", 0, -0.5f, player.transform);
-            var stab = sword.AddComponent<SwordBehavior>();
-            stab.stabSpeed = 4;
-            stab.stabDistance = 0.5f;
-            var input = player.AddComponent<PlayerInput>();
-            input.levelLogicRef = level;
-            input.swordGameObject = sword;
-            input.playerAnimator = player.GetComponent<Animator>();
-            input.playerAnimations = animations;
-            player.AddComponent<PlayerCollisionResponses>();
-            player.AddComponent<SpriteSorter>().spriteRenderer = sprite;
-            foreach (string direction in new[] { "Left", "Down", "Up", "Right" })
-            {
-                EngineHost.SetClipLength("Base Layer.PlayerStrike" + direction, 0.5f);
-            }
+            player = Scenes.Player(level, -2.8f);
 
-            var narrator = Place("Narrator", "Untagged", 0, 3);
+            var narrator = Scenes.Place("Narrator", "Untagged", 0, 3);
             narration = narrator.AddComponent<TextMesh>();
             narrator.AddComponent<Renderer>();
             var controller = narrator.AddComponent<NarratorTextDisplayController>();
-            Set(narrator.GetComponent<NarratorTextDisplay>(), "letterDelayInSeconds", 0.04f);
+            Scenes.Set(narrator.GetComponent<NarratorTextDisplay>(), "letterDelayInSeconds", 0.04f);
             string map = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "DialogueMap.txt"));
-            Set(controller, "textDisplayIdSequence", map.Split('\n').Where(l => l.StartsWith("[") && l.EndsWith("]")).ToArray());
-            Set(narrator.AddComponent<IntroDialogue>(), "narrator", controller);
+            Scenes.Set(controller, "textDisplayIdSequence", map.Split('\n').Where(l => l.StartsWith("[") && l.EndsWith("]")).ToArray());
+            Scenes.Set(narrator.AddComponent<IntroDialogue>(), "narrator", controller);
         });
         for (int i = 0; i < 13; i++)
         {
@@ -141,24 +98,23 @@ static class Program
             bool last = i == 12, guarded = i % 2 == 1;
             EngineHost.RegisterScene(name, () =>
             {
-                var root = Place(name, "LevelPiece", 0, 0);
-                Box(Place("LevelBorder", "Untagged", 0, -3.6f, root.transform), 8, 0.4f, true);
+                var root = Scenes.Map(name);
                 if (guarded)
                 {
-                    var enemy = Place("EnemyFodder", "Enemy", 2.5f, -1.5f, root.transform);
-                    Box(enemy, 0.8f, 0.8f, true);
+                    var enemy = Scenes.Place("EnemyFodder", "Enemy", 2.5f, -1.5f, root.transform);
+                    Scenes.Box(enemy, 0.8f, 0.8f, true);
                     enemy.AddComponent<EnemyFodder>();
-                    var friend = Place("DubiousFriend", "Ally", -2.5f, 1.5f, root.transform);
-                    Box(friend, 0.8f, 0.8f, true);
+                    var friend = Scenes.Place("DubiousFriend", "Ally", -2.5f, 1.5f, root.transform);
+                    Scenes.Box(friend, 0.8f, 0.8f, true);
                     friend.AddComponent<SpriteRenderer>().sortingOrder = 3;
                     friend.AddComponent<DubiousFriend>();
                 }
                 if (last)
                 {
-                    var ending = Place("Ending", "Untagged", 0, 0, root.transform);
+                    var ending = Scenes.Place("Ending", "Untagged", 0, 0, root.transform);
                     var sequence = ending.AddComponent<USSequencer>();
                     sequence.Duration = 3;
-                    Set(ending.AddComponent<PlayerEndingSequenceController>(), "chainedSequenceStart", sequence);
+                    Scenes.Set(ending.AddComponent<PlayerEndingSequenceController>(), "chainedSequenceStart", sequence);
                 }
             });
         }
@@ -190,7 +146,7 @@ static class Program
             cutscene = sequence.AddComponent<USSequencer>();
             cutscene.Duration = 2;
             controls.cutscene = cutscene;
-            var colour = Place("ChangeColor", "Untagged", 0, 0, sequence.transform).AddComponent<USChangeColorSprite>();
+            var colour = Scenes.Place("ChangeColor", "Untagged", 0, 0, sequence.transform).AddComponent<USChangeColorSprite>();
             colour.AffectedObject = sprite.gameObject;
             colour.newColor = Color.red;
             colour.FireTime = 0.05f;

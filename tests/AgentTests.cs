@@ -33,8 +33,8 @@ public class AgentTests
     [Fact]
     public void AnEnemyClosesInOnThePlayerAndAttacksOverAndOver()
     {
-        var player = Scene.Place("Player", "Player", 0);
-        var enemy = Scene.Place("Enemy", "Enemy", 5).AddComponent<RecordingFodder>();
+        var player = Scenes.Place("Player", "Player", 0, 0);
+        var enemy = Scenes.Place("Enemy", "Enemy", 5, 0).AddComponent<RecordingFodder>();
 
         Scene.Run(2.5f);
         Assert.Equal(2f, enemy.transform.position.x, 2);
@@ -47,15 +47,15 @@ public class AgentTests
     [Fact]
     public void AFriendAttacksEnemiesButStopsAtValidatingThePlayer()
     {
-        Scene.Place("Player", "Player", 10);
-        Scene.Place("Foe", "Enemy", 2);
-        var friend = Scene.Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
+        Scenes.Place("Player", "Player", 10, 0);
+        Scenes.Place("Foe", "Enemy", 2, 0);
+        var friend = Scenes.Place("Friend", "Ally", 0, 0).AddComponent<RecordingFriend>();
         Scene.Run(4);
         Assert.Matches("^(Acquire,Approach,)+Validate,Attack", string.Join(",", friend.Calls));
 
         EngineHost.Reset();
-        Scene.Place("Player", "Player", 1);
-        friend = Scene.Place("Friend", "Ally", 0).AddComponent<RecordingFriend>();
+        Scenes.Place("Player", "Player", 1, 0);
+        friend = Scenes.Place("Friend", "Ally", 0, 0).AddComponent<RecordingFriend>();
         Scene.Run(4);
         Assert.Matches("^(Acquire,Approach,)+Validate,Acquire", string.Join(",", friend.Calls));
         Assert.DoesNotContain("Attack", friend.Calls);

@@ -173,6 +173,24 @@ public class DebuggerServiceTests : IDisposable
     }
 
     [Fact]
+    public void AMonitorThatLeavesDoesNotStopTheGame()
+    {
+        var endPoint = AwaitBroadcast();
+        using (var wire = new Wire(endPoint))
+        {
+            wire.Await<InitialStateEnd>(Pump);
+        }
+        Thread.Sleep(100);
+        var tree = BLKnightGameBehaveLibrary.InstantiateTree(BLKnightGameBehaveLibrary.TreeType.EnemyFodderTree, new Agent());
+        tree.Tick();
+        Pump();
+        using (var wire = new Wire(endPoint))
+        {
+            wire.Await<AddTree>(Pump, m => m.ID == tree.ID);
+        }
+    }
+
+    [Fact]
     public void TheDebugUpdaterRunsTheServiceUntilStopped()
     {
         DebugUpdater.Start(10);

@@ -70,9 +70,9 @@ public class GameTests
             text = narrator.AddComponent<TextMesh>();
             narrator.AddComponent<Renderer>();
             var controller = narrator.AddComponent<NarratorTextDisplayController>();
-            Scene.Set(narrator.GetComponent<NarratorTextDisplay>(), "letterDelayInSeconds", 0.05f);
-            Scene.Set(controller, "textDisplayIdSequence", new[] { "[Intro0]", "[Intro1]" });
-            Scene.Set(narrator.AddComponent<IntroDialogue>(), "narrator", controller);
+            Scenes.Set(narrator.GetComponent<NarratorTextDisplay>(), "letterDelayInSeconds", 0.05f);
+            Scenes.Set(controller, "textDisplayIdSequence", new[] { "[Intro0]", "[Intro1]" });
+            Scenes.Set(narrator.AddComponent<IntroDialogue>(), "narrator", controller);
         });
         var shown = new List<string>();
         for (int i = 0; i < 600 && level.CurrentLevel == 0; i++)
@@ -139,16 +139,16 @@ public class GameTests
         GameObject player = null, enemy = null, ally = null;
         EngineHost.Build(() =>
         {
-            player = Scene.Place("Player", "Player", 0);
-            Scene.Box(player, 0.8f, 0.8f, false);
+            player = Scenes.Place("Player", "Player", 0, 0);
+            Scenes.Box(player, 0.8f, 0.8f, false);
             var sprite = player.AddComponent<SpriteRenderer>();
             sprite.sortingOrder = 2;
             player.AddComponent<PlayerCollisionResponses>();
             player.AddComponent<SpriteSorter>().spriteRenderer = sprite;
-            enemy = Scene.Place("Enemy", "Enemy", 0.5f);
-            Scene.Box(enemy, 0.8f, 0.8f, true);
-            ally = Scene.Place("Ally", "Ally", 20);
-            Scene.Box(ally, 0.8f, 0.8f, true);
+            enemy = Scenes.Place("Enemy", "Enemy", 0.5f, 0);
+            Scenes.Box(enemy, 0.8f, 0.8f, true);
+            ally = Scenes.Place("Ally", "Ally", 20, 0);
+            Scenes.Box(ally, 0.8f, 0.8f, true);
             ally.AddComponent<SpriteRenderer>().sortingOrder = 5;
         });
         Scene.Run(0.05f);
@@ -172,7 +172,7 @@ public class GameTests
         {
             var ending = new GameObject("Ending");
             sequence = ending.AddComponent<USSequencer>();
-            Scene.Set(ending.AddComponent<PlayerEndingSequenceController>(), "chainedSequenceStart", sequence);
+            Scenes.Set(ending.AddComponent<PlayerEndingSequenceController>(), "chainedSequenceStart", sequence);
         });
         Scene.Run(2.1f);
         level.AdvanceToNextMap();

@@ -141,7 +141,7 @@ public class LibraryTests
         Assert.Throws<ArgumentException>(() => library.Export(new[] { b }));
         var exported = library.Export(new[] { a, b });
         Assert.Equal(exported.Trees[0], exported.Trees[1].Components.OfType<Reference>().Single().Target);
-        Assert.Equal(exported, exported.Trees[0].Library);
+        Assert.Equal(exported, exported.Trees[0].m_Library);
     }
 
     [Fact]
@@ -226,7 +226,7 @@ public class LibraryTests
 
         Assert.Equal(new[] { "Sub", "Main" }, loaded.Trees.Select(t => t.Name));
         var main = loaded.Trees[1];
-        Assert.Equal(loaded, main.Library);
+        Assert.Equal(loaded, main.m_Library);
         Assert.Equal(0.5f, main.m_Frequency);
         Assert.Equal(tree.Components.Select(c => c.GetType()), main.Components.Select(c => c.GetType()));
         Assert.All(main.Components, c => Assert.Equal(main, c.Tree));
@@ -251,7 +251,7 @@ public class LibraryTests
         Assert.Equal(new[] { "Mandatory" }, loaded.MandatoryActions);
         Assert.Equal(new[] { "Always" }, loaded.MandatoryContexts);
         Assert.Contains("Attack", loaded.Actions);
-        Assert.Equal(library, tree.Library);
+        Assert.Equal(library, tree.m_Library);
         Assert.Equal(tree, action.Tree);
     }
 

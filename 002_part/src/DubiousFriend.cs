@@ -18,11 +18,6 @@ namespace Behave.Asset.KnightGame.Character
 		private readonly Pursuit m_Pursuit = new Pursuit();
 		private Tree m_Tree;
 
-		public Tree Tree
-		{
-			get { return m_Tree; }
-		}
-
 		IEnumerator Start()
 		{
 			m_Tree = BLKnightGameBehaveLibrary.InstantiateTree(BLKnightGameBehaveLibrary.TreeType.DubiousFriendTree, this);

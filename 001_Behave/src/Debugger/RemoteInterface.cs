@@ -196,8 +196,19 @@ namespace Behave.Debugger
             }
 
             byte[] data = message.GetBytes();
-            m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)));
-            m_Socket.Send(data, 0, data.Length, SocketFlags.None);
+            try
+            {
+                m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)));
+                m_Socket.Send(data, 0, data.Length, SocketFlags.None);
+            }
+            catch (SocketException)
+            {
+                // A monitor that went away ends its connection; a broadcast nobody took is lost.
+                if (m_Socket.SocketType == SocketType.Stream)
+                {
+                    m_Socket.Close();
+                }
+            }
         }
 
         public void Ping()

@@ -107,11 +107,6 @@ namespace Behave.NewAssets
 			}
 		}
 
-		public Library Library
-		{
-			get { return m_Library; }
-		}
-
 		public Connection BaseConnection
 		{
 			get { return m_BaseConnection; }

@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isPlaying { get; set; } = true;
+        public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }

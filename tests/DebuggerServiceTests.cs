@@ -72,7 +72,15 @@ public class DebuggerServiceTests : IDisposable
         EngineHost.Reset();
     }
 
-    public void Dispose() { Debugging.StopService(); }
+    /// <summary>
+    /// Closing the host ends its pending accept, which logs from another thread; that is let
+    /// through before the next test clears the log.
+    /// </summary>
+    public void Dispose()
+    {
+        Debugging.StopService();
+        Thread.Sleep(200);
+    }
 
     static void Pump() { Assert.True(Debugging.VerifyService()); }
 

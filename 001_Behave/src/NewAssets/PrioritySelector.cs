@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ProtoBuf;
@@ -36,51 +37,40 @@ namespace Behave.NewAssets
 			get { return m_OutputNames; }
 		}
 
-		private Dictionary<Connection, string> Labels()
+		/// <summary>
+		/// Makes a change to the outputs, then lines the names up with them again: each remaining
+		/// output keeps its name, and a new one gets the default.
+		/// </summary>
+		private T Relabelled<T>(Func<T> change)
 		{
 			var labels = new Dictionary<Connection, string>();
 			for (int i = 0; i < m_Output.Count; i++)
 			{
 				labels[m_Output[i]] = i < m_OutputNames.Count ? m_OutputNames[i] : kDefaultOutputName;
 			}
-			return labels;
-		}
-
-		private void Relabel(Dictionary<Connection, string> labels)
-		{
+			T result = change();
 			m_OutputNames = m_Output.Select(c => labels.ContainsKey(c) ? labels[c] : kDefaultOutputName).ToList();
+			return result;
 		}
 
 		public override Connection AddOutput(Connection connection)
 		{
-			var labels = Labels();
-			Connection result = base.AddOutput(connection);
-			Relabel(labels);
-			return result;
+			return Relabelled(() => base.AddOutput(connection));
 		}
 
 		public override bool RemoveOutput(Connection connection)
 		{
-			var labels = Labels();
-			bool result = base.RemoveOutput(connection);
-			Relabel(labels);
-			return result;
+			return Relabelled(() => base.RemoveOutput(connection));
 		}
 
 		public override bool MoveBack(Connection connection)
 		{
-			var labels = Labels();
-			bool result = base.MoveBack(connection);
-			Relabel(labels);
-			return result;
+			return Relabelled(() => base.MoveBack(connection));
 		}
 
 		public override bool MoveForward(Connection connection)
 		{
-			var labels = Labels();
-			bool result = base.MoveForward(connection);
-			Relabel(labels);
-			return result;
+			return Relabelled(() => base.MoveForward(connection));
 		}
 
 		public override void PurgeSubTree()

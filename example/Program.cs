@@ -138,8 +138,8 @@ static class Program
         {
             var character = new GameObject("Character");
             body = character.AddComponent<Rigidbody>();
-            body.mass = 0.02f;
-            body.drag = 3;
+            body.mass = 0.01f;
+            body.drag = 20;
             var controls = character.AddComponent<BasicCharacterControls>();
             sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
             var sequence = new GameObject("Cutscene");

@@ -33,17 +33,11 @@ class Wire : IDisposable
     /// </summary>
     public T Await<T>(System.Action pump, Func<T, bool> fits = null) where T : ProtocolMessage
     {
-        var stream = m_Client.GetStream();
-        for (var end = DateTime.Now.AddSeconds(pump != null ? 5 : 0.1); DateTime.Now < end; )
+        for (var end = DateTime.Now.AddSeconds(5); DateTime.Now < end; )
         {
-            if (pump != null) pump();
-            while (stream.DataAvailable)
+            pump();
+            foreach (var message in ReadAvailable())
             {
-                var reader = new BinaryReader(stream);
-                int length = IPAddress.NetworkToHostOrder(reader.ReadInt32());
-                if (length == 0) continue;
-                var message = Interface.CreateMessage(reader.ReadBytes(length), 0, length);
-                Received.Add(message);
                 if (message is T && (fits == null || fits((T)message))) return (T)message;
             }
             Thread.Sleep(10);
@@ -58,7 +52,24 @@ class Wire : IDisposable
     {
         pump();
         Thread.Sleep(100);
-        try { Await<ProtocolMessage>(null, m => false); } catch (TimeoutException) { }
+        ReadAvailable().ToList();
+    }
+
+    /// <summary>
+    /// Reads the messages that have arrived, skipping pings, and records each.
+    /// </summary>
+    IEnumerable<ProtocolMessage> ReadAvailable()
+    {
+        var stream = m_Client.GetStream();
+        var reader = new BinaryReader(stream);
+        while (stream.DataAvailable)
+        {
+            int length = IPAddress.NetworkToHostOrder(reader.ReadInt32());
+            if (length == 0) continue;
+            var message = Interface.CreateMessage(reader.ReadBytes(length), 0, length);
+            Received.Add(message);
+            yield return message;
+        }
     }
 
     public void Dispose() { m_Client.Dispose(); }

@@ -13,7 +13,7 @@ using UnityEngine;
 /// The engine host's part and no more: builds the scenes in code, sets the scripts' serialized
 /// fields as scene loading would, runs frames in real time and feeds them the keyboard read from
 /// standard input, one line at a time: the keys held and for how many seconds ("S 1.5", "Space",
-/// "- 2" for none).
+/// "- 2" for none). The "reveal FILE" argument hands over to <see cref="Helpers"/>.
 /// </summary>
 static class Program
 {
@@ -24,6 +24,7 @@ static class Program
 
     static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "reveal") return Helpers.Run(args.Length > 1 ? args[1] : string.Empty);
         bool sample = args.Length > 0 && args[0] == "sample";
         Func<string> status = sample ? BuildSample() : BuildGame();
         var clock = Stopwatch.StartNew();

@@ -16,6 +16,7 @@ static class Program
 {
     static readonly Dictionary<int, string[]> s_Components = new Dictionary<int, string[]>();
     static readonly object s_Lock = new object();
+    static int s_Closed;
 
     static int Main()
     {
@@ -75,9 +76,26 @@ static class Program
         byte[] data = message == null ? new byte[0] : message.GetBytes();
         lock (s_Lock)
         {
-            stream.Write(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)), 0, 4);
-            stream.Write(data, 0, data.Length);
+            try
+            {
+                stream.Write(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)), 0, 4);
+                stream.Write(data, 0, data.Length);
+            }
+            catch (IOException)
+            {
+                Closed();
+            }
         }
+    }
+
+    /// <summary>
+    /// Ends the monitor once the game has closed the connection.
+    /// </summary>
+    static void Closed()
+    {
+        if (Interlocked.Exchange(ref s_Closed, 1) != 0) return;
+        Console.WriteLine("The game closed the connection.");
+        Environment.Exit(0);
     }
 
     static ProtocolMessage Parse(string[] words)
@@ -114,7 +132,7 @@ static class Program
         }
         catch (IOException)
         {
-            Console.WriteLine("The game closed the connection.");
+            Closed();
         }
     }
 

@@ -38,7 +38,11 @@ public class RuntimeHelperTests
         Assert.NotNull(forward);
         Resources.ClearDelegate(ref forward, mine);
         Assert.Null(forward);
-        forward = mine.Run;
+        var other = new Target();
+        forward = (TickForward)mine.Run + other.Run + mine.Run;
+        Resources.ClearDelegate(ref forward, mine);
+        Assert.Equal(new object[] { other }, forward.GetInvocationList().Select(handler => handler.Target));
+        forward += mine.Run;
         Resources.ClearDelegate(ref forward);
         Assert.Null(forward);
     }

@@ -123,6 +123,8 @@ public class TreeTickTests
         skip.Enabled = false;
         Assert.Equal(BehaveResult.Running, tree.Tick());
         Debugging.Local.RemoveOverride(tree.ID, skip);
+        Debugging.Unregister(tree);
+        Assert.Equal(BehaveResult.Success, tree.Tick());
     }
 
     [Fact]

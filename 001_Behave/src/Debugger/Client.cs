@@ -364,9 +364,12 @@ namespace Behave.Debugger
         /// <param name="name">The name of the override to check.</param>
         public bool HasOverride(Tree tree, string name)
         {
-            // GetReference returns null for an unregistered tree, and GetTreeIDFromReference does
-            // not check for that.
-            int treeID = GetTreeIDFromReference(GetReference(tree));
+            // A tree that is not registered has no overrides.
+            object treeReference = GetReference(tree);
+
+            if (treeReference == null) return false;
+
+            int treeID = GetTreeIDFromReference(treeReference);
 
             if (!m_Overrides.ContainsKey(treeID)) return false;
 

@@ -303,6 +303,7 @@ namespace Behave.Debugger
                 catch(Exception e)
                 {
                     Resources.LogError(string.Format("Exception when attempting to set up service broadcast ({0}:{1}): {2}", BroadcastGroup, kBroadcastPort, e));
+                    broadcastSocket.Close();
                     
                     // On failure the timer stays null, so the next Update tries the broadcast
                     // setup again.

@@ -98,6 +98,13 @@ namespace Behave.Debugger
                 monitor.Update();
             }
 
+            // A monitor whose connection closed or timed out is dropped and its socket released.
+            foreach (Interface monitor in m_Monitors.Where(current => !current.Valid).ToList())
+            {
+                monitor.Dispose();
+                m_Monitors.Remove(monitor);
+            }
+
             return changed;
         }
 

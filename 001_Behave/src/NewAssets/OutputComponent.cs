@@ -195,7 +195,8 @@ namespace Behave.NewAssets {
 		
 		/// <summary>
 		/// Removes every descendant from the tree, depth first, detaching each one from its input
-		/// before removal. It then drops this node's own connections. Null targets are skipped.
+		/// before removal. It then drops this node's own connections and its selected output. Null
+		/// targets are skipped.
 		/// </summary>
 		public virtual void PurgeSubTree() {
 			foreach (Behave.NewAssets.Connection connection in this.m_Output) {
@@ -209,6 +210,7 @@ namespace Behave.NewAssets {
 				}
 			}
 			this.m_Output.Clear();
+			this.m_SelectedOutput = null;
 		}
 	}
 }

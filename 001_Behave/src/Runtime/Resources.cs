@@ -28,11 +28,22 @@ namespace Behave.Runtime
             var myDelegate = del as Delegate;
             if (myDelegate != null)
             {
-                // For a multicast delegate Target is the target of the last subscriber only, so a
-                // match clears the whole chain, including other targets' handlers.
-                if (target == null || myDelegate.Target == target)
+                // Each subscriber of a multicast delegate has its own target; only those of the
+                // given target are removed.
+                if (target == null)
                 {
                     del = null;
+                }
+                else
+                {
+                    foreach (var handler in myDelegate.GetInvocationList())
+                    {
+                        if (handler.Target == target)
+                        {
+                            myDelegate = Delegate.Remove(myDelegate, handler);
+                        }
+                    }
+                    del = myDelegate as T;
                 }
             }
         }

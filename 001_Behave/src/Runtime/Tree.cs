@@ -474,10 +474,17 @@ namespace Behave.Runtime
         /// <param name="postfix">The postfix to search methods for.</param>
         protected void ReflectForwards(object target, int id, string postfix)
         {
-            // A null target or an empty postfix leaves existing forwards untouched instead of
-            // clearing them.
-            if (target == null || string.IsNullOrEmpty(postfix))
+            // An empty postfix leaves existing forwards untouched; a null target clears them.
+            if (string.IsNullOrEmpty(postfix))
             {
+                return;
+            }
+
+            if (target == null)
+            {
+                SetInitForward(id, null);
+                SetTickForward(id, null);
+                SetResetForward(id, null);
                 return;
             }
 

@@ -173,7 +173,7 @@ public class DebuggerServiceTests : IDisposable
             Assert.Equal(BehaveResult.Running, tree.ForceTick());
 
             wire.Send(new UpdateOverride { TreeID = tree.ID, Name = "AcquireTarget", Value = (int)BehaveResult.Failure, Enabled = true });
-            act(new TickTree { ID = tree.ID });
+            act(new ResetTree { ID = tree.ID });
             Assert.Equal(BehaveResult.Failure, tree.ForceTick());
             wire.Send(new RemoveOverride { TreeID = tree.ID, Name = "AcquireTarget" });
             wire.Send(new RemoveBreakPoint { TreeID = tree.ID, ComponentID = 1 });

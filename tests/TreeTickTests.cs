@@ -105,11 +105,15 @@ public class TreeTickTests
     [Fact]
     public void TickContinuouslyStopsAtItsCap()
     {
-        var agent = new Agent();
-        agent.Results["ApproachTarget"] = BehaveResult.Running;
-        var tree = BLKnightGameBehaveLibrary.InstantiateTree(Type.EnemyFodderTree, agent);
-        Assert.Equal(BehaveResult.Running, tree.TickContinuously(4));
-        Assert.Equal(4, agent.Calls.Count(c => c == "ApproachTarget"));
+        foreach (var type in new[] { Type.EnemyFodderTree, Type.DubiousFriendTree })
+        {
+            var agent = new Agent();
+            agent.Results["ApproachTarget"] = BehaveResult.Running;
+            var tree = BLKnightGameBehaveLibrary.InstantiateTree(type, agent);
+            Assert.Equal(BehaveResult.Running, tree.TickContinuously(4));
+            Assert.Equal(4, agent.Calls.Count(c => c == "ApproachTarget"));
+            Assert.Equal(1, agent.Calls.Count(c => c == "AcquireTarget"));
+        }
     }
 
     [Fact]

@@ -852,7 +852,8 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 		}
 		// Acquire (action 1) runs first. Only its Success goes on to approach (action 2) in the
 		// same tick. Running holds here, and approach is not entered until acquire finishes.
-		switch (Tick3(sender))
+		// While approach is Running (init2 false), it goes on without acquiring again.
+		switch (init2 ? Tick3(sender) : Behave.Runtime.BehaveResult.Success)
 		{
 		case Behave.Runtime.BehaveResult.Failure:
 			Reset1(sender);

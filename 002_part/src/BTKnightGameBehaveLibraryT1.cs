@@ -735,8 +735,9 @@ public class BTKnightGameBehaveLibraryT1 : Tree
 			}
 		}
 		// Inner sequence: approach runs in the same tick in which acquire succeeds, without
-		// waiting for the next tick.
-		switch (Tick3(sender))
+		// waiting for the next tick. While approach is Running (init1 false), it goes on without
+		// acquiring again.
+		switch (init1 ? Tick3(sender) : BehaveResult.Success)
 		{
 			case BehaveResult.Failure:
 				Reset4(sender);

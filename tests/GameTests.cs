@@ -64,12 +64,13 @@ public class GameTests
         var level = Level();
         Scene.Player(level);
         TextMesh text = null;
+        NarratorTextDisplayController controller = null;
         EngineHost.Build(() =>
         {
             var narrator = new GameObject("Narrator");
             text = narrator.AddComponent<TextMesh>();
             narrator.AddComponent<Renderer>();
-            var controller = narrator.AddComponent<NarratorTextDisplayController>();
+            controller = narrator.AddComponent<NarratorTextDisplayController>();
             Scenes.Set(narrator.GetComponent<NarratorTextDisplay>(), "letterDelayInSeconds", 0.05f);
             Scenes.Set(controller, "textDisplayIdSequence", new[] { "[Intro0]", "[Intro1]" });
             Scenes.Set(narrator.AddComponent<IntroDialogue>(), "narrator", controller);
@@ -84,6 +85,10 @@ public class GameTests
         Assert.Contains("Long ago, a knight woke in a cold keep.\nThe way out led down.", shown);
         Assert.Equal("Walk on, and mind your sword.\n", text.text);
         Assert.Equal(1, level.CurrentLevel);
+        controller.DisplaySequence();
+        Scene.Run(6);
+        Assert.Equal("Walk on, and mind your sword.\n", text.text);
+        Assert.Equal(2, level.CurrentLevel);
 
         var bank = text.GetComponent<NarratorTextBank>();
         Assert.Equal("Walk on, and mind your sword.\n", bank.GetNarratorLine("[Intro1]"));
@@ -252,7 +257,7 @@ public class GameTests
 
         Assert.True(OpenFactory.PlatformCanOpen());
         OpenFactory.CreateOpen().OpenFolderToDisplayFile(file);
-        Assert.Contains("explorer.exe shows folder " + Path.GetDirectoryName(file) + " with file knight save.txt", EngineHost.Log);
+        Assert.Contains("nautilus shows folder " + Path.GetDirectoryName(file) + " with file knight save.txt", EngineHost.Log);
         Assert.True(new IOHelper().FileExists(file));
         Assert.False(new IOHelper().FileExists(file + ".missing"));
     }

@@ -161,6 +161,7 @@ public class LevelLogic : MonoBehaviour {
             nextMap.transform.Translate(0, offsetPerFrameWithDeltaTime, 0);
             
             yield return null;
+            offsetPerFrameWithDeltaTime = offsetPerFrame * Time.deltaTime;
         }
 
         

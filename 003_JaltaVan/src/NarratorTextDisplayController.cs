@@ -43,6 +43,7 @@ public class NarratorTextDisplayController : MonoBehaviour {
     }
 
     public void DisplaySequence() {
+        this.curIdSequenceIndex = 0;
         DisplaySequence(0);
     }
 

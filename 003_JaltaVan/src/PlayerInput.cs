@@ -23,7 +23,8 @@ public class PlayerInput : MonoBehaviour {
             
             Vector2 forceVec = new Vector2(horizontalAxis, verticalAxis); // just need x, and z axes basically
 
-            GetComponent<Rigidbody2D>().AddForce(forceVec);
+            // As an impulse over this frame's time, the push does not grow with the frame rate.
+            GetComponent<Rigidbody2D>().AddForce(forceVec * Time.deltaTime, ForceMode2D.Impulse);
 
             // animate if not already
             if (!Mathf.Approximately(forceVec.magnitude, 0.0f)) {

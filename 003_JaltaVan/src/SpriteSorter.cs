@@ -5,6 +5,8 @@ public class SpriteSorter : MonoBehaviour
 	public SpriteRenderer spriteRenderer;
 
     public int originalSortValue;
+
+    private int allyOverlapCount;
 	
     /// <summary>
     /// Draws this sprite one order above the overlapping ally, then restores the saved order on
@@ -17,7 +19,11 @@ public class SpriteSorter : MonoBehaviour
             // search for ally sprite
             SpriteRenderer otherRenderer = other.GetComponentInChildren<SpriteRenderer>();
 
-            originalSortValue = spriteRenderer.sortingOrder;
+            // Only the first overlap saves the order; a later one would save the raised order.
+            if (allyOverlapCount++ == 0)
+            {
+                originalSortValue = spriteRenderer.sortingOrder;
+            }
             spriteRenderer.sortingOrder = otherRenderer.sortingOrder + 1;
         }
     }
@@ -26,6 +32,7 @@ public class SpriteSorter : MonoBehaviour
     {
         if (other.tag == "Ally")
         {
+            allyOverlapCount--;
             spriteRenderer.sortingOrder = this.originalSortValue;
         }
     }

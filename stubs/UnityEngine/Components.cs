@@ -64,24 +64,26 @@ namespace UnityEngine
         }
     }
 
+    public enum ForceMode2D { Impulse }
+
     public class Rigidbody2D : Component
     {
-        private Vector2 m_Force;
-
         public float mass = 1f;
         public float drag;
         public Vector2 velocity;
 
-        public void AddForce(Vector2 force)
+        /// <summary>
+        /// An impulse changes the velocity at once.
+        /// </summary>
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            m_Force = new Vector2(m_Force.x + force.x, m_Force.y + force.y);
+            velocity = new Vector2(velocity.x + force.x / mass, velocity.y + force.y / mass);
         }
 
         internal void Step(float deltaTime)
         {
             float damping = 1f / (1f + drag * deltaTime);
-            velocity = new Vector2((velocity.x + m_Force.x / mass * deltaTime) * damping, (velocity.y + m_Force.y / mass * deltaTime) * damping);
-            m_Force = new Vector2(0, 0);
+            velocity = new Vector2(velocity.x * damping, velocity.y * damping);
             transform.position = transform.position + new Vector3(velocity.x * deltaTime, velocity.y * deltaTime, 0);
         }
     }

@@ -11,6 +11,8 @@ namespace UnityEngine
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
+        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+
         public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
     }
 

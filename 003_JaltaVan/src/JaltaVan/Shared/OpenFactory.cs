@@ -1,3 +1,5 @@
+using System.Runtime.InteropServices;
+
 namespace JaltaVan.Shared
 {
     public static class OpenFactory
@@ -8,11 +10,13 @@ namespace JaltaVan.Shared
         }
 
         /// <summary>
-        /// Always returns a WinOpen, and PlatformCanOpen always reports true, whatever the
-        /// platform.
+        /// Returns the opener of the platform it runs on: OSXOpen on macOS, LinuxOpen on Linux,
+        /// else WinOpen. PlatformCanOpen always reports true, whatever the platform.
         /// </summary>
         public static IOpen CreateOpen()
         {
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX)) return new OSXOpen();
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux)) return new LinuxOpen();
             return new WinOpen();
         }
     }

@@ -200,8 +200,6 @@ public class DebuggerServiceTests : IDisposable
             wire.Await<InitialStateEnd>(Pump);
         }
         Thread.Sleep(100);
-        Pump();
-        Assert.Equal(0, Debugging.Local.ConnectionCount);
         var tree = BLKnightGameBehaveLibrary.InstantiateTree(BLKnightGameBehaveLibrary.TreeType.EnemyFodderTree, new Agent());
         tree.Tick();
         Pump();

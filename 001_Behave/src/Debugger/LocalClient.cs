@@ -269,13 +269,13 @@ namespace Behave.Debugger
 
             foreach (int current in AgentIDs)
             {
-                int[] setupMessages = GetAgentTreeIDs(current);
-                if (setupMessages == null || setupMessages.Length == 0)
+                int[] treeIDs = GetAgentTreeIDs(current);
+                if (treeIDs == null || treeIDs.Length == 0)
                 {
                     continue;
                 }
 
-                target.Send(new AddAgentTrees { ID = current, TreeIDs = setupMessages });
+                target.Send(new AddAgentTrees { ID = current, TreeIDs = treeIDs });
             }
 
             target.Send(new InitialStateEnd());

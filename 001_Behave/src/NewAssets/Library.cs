@@ -78,14 +78,14 @@ namespace Behave.NewAssets {
 		/// converted, so that references to trees converted later already have a target.
 		/// </summary>
 		public Library(Behave.Assets.Library original) {
-			Dictionary<Behave.Assets.Tree, Behave.NewAssets.Tree> dictionary = new Dictionary<Behave.Assets.Tree, Behave.NewAssets.Tree>();
+			Dictionary<Behave.Assets.Tree, Behave.NewAssets.Tree> treeMapping = new Dictionary<Behave.Assets.Tree, Behave.NewAssets.Tree>();
 			foreach (Behave.Assets.Collection collection in original.Collections) {
 				foreach (Behave.Assets.Tree tree in collection.Trees) {
-					dictionary[tree] = new Behave.NewAssets.Tree((System.String.Format("{0}/{1}", collection.Name, tree.Name)), this);
+					treeMapping[tree] = new Behave.NewAssets.Tree((System.String.Format("{0}/{1}", collection.Name, tree.Name)), this);
 				}
 			}
-			foreach (Behave.Assets.Tree originalTree in dictionary.Keys) {
-				dictionary[originalTree].ConvertFrom(originalTree, dictionary);
+			foreach (Behave.Assets.Tree originalTree in treeMapping.Keys) {
+				treeMapping[originalTree].ConvertFrom(originalTree, treeMapping);
 			}
 			foreach (Behave.Assets.AgentBlueprint originalBlueprint in original.AgentBlueprints) {
 				Behave.NewAssets.AgentBlueprint agentBlueprint = this.Add((new Behave.NewAssets.AgentBlueprint(originalBlueprint.Name)));
@@ -93,7 +93,7 @@ namespace Behave.NewAssets {
 				foreach (Behave.Assets.Tree supportedTree in originalBlueprint.SupportedTrees) {
 					// Throws KeyNotFoundException if a blueprint lists a tree that is not in any
 					// collection of the original library.
-					agentBlueprint.Add(dictionary[supportedTree]);
+					agentBlueprint.Add(treeMapping[supportedTree]);
 				}
 			}
 		}
@@ -628,9 +628,9 @@ namespace Behave.NewAssets {
 		/// are redirected to the copies. Always returns true.
 		/// </summary>
 		public System.Boolean Add(Behave.NewAssets.Library other) {
-			Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree> dictionary = new Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree>();
+			Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree> treeMapping = new Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree>();
 			foreach (Behave.NewAssets.Tree otherTree in other.Trees) {
-				dictionary[otherTree] = new Behave.NewAssets.Tree((this.m_Trees.Any(delegate(Behave.NewAssets.Tree t) {
+				treeMapping[otherTree] = new Behave.NewAssets.Tree((this.m_Trees.Any(delegate(Behave.NewAssets.Tree t) {
 								return t.Name == otherTree.Name;
 							})) ? this.GetUniqueTreeName(otherTree.Name) : otherTree.Name, otherTree, this);
 			}
@@ -640,8 +640,8 @@ namespace Behave.NewAssets {
 					if (reference == null) {
 						continue;
 					}
-					if (dictionary.ContainsKey(reference.Target)) {
-						reference.Target = dictionary[reference.Target];
+					if (treeMapping.ContainsKey(reference.Target)) {
+						reference.Target = treeMapping[reference.Target];
 					} else {
 						continue;
 					}
@@ -656,8 +656,8 @@ namespace Behave.NewAssets {
 				// appending to the end.
 				System.Int32 i = 0;
 				while (i < agentBlueprint.SupportedTrees.Count) {
-					if (dictionary.ContainsKey(agentBlueprint.SupportedTrees[i])) {
-						agentBlueprint.Add(dictionary[agentBlueprint.SupportedTrees[i]]);
+					if (treeMapping.ContainsKey(agentBlueprint.SupportedTrees[i])) {
+						agentBlueprint.Add(treeMapping[agentBlueprint.SupportedTrees[i]]);
 						agentBlueprint.Remove(agentBlueprint.SupportedTrees[i]);
 					} else {
 						i++;
@@ -680,10 +680,10 @@ namespace Behave.NewAssets {
 		/// Elements that are not trees cause an InvalidCastException.
 		/// </summary>
 		public Behave.NewAssets.Library Export(IEnumerable trees) {
-			Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree> dictionary = new Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree>();
+			Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree> treeMapping = new Dictionary<Behave.NewAssets.Tree, Behave.NewAssets.Tree>();
 			Behave.NewAssets.Library library = new Behave.NewAssets.Library();
 			foreach (Behave.NewAssets.Tree tree in trees) {
-				dictionary[tree] = new Behave.NewAssets.Tree(tree.Name, tree, library);
+				treeMapping[tree] = new Behave.NewAssets.Tree(tree.Name, tree, library);
 			}
 			foreach (Behave.NewAssets.Tree exportedTree in library.Trees) {
 				foreach (Behave.NewAssets.Component component in exportedTree.Components) {
@@ -691,10 +691,10 @@ namespace Behave.NewAssets {
 					if (reference == null) {
 						continue;
 					}
-					if (!(dictionary.ContainsKey(reference.Target))) {
+					if (!(treeMapping.ContainsKey(reference.Target))) {
 						throw new System.ArgumentException("Referenced tree missing from export: " + reference.Target.Name);
 					}
-					reference.Target = dictionary[reference.Target];
+					reference.Target = treeMapping[reference.Target];
 				}
 			}
 			return library;

@@ -489,27 +489,27 @@ namespace Behave.Runtime
             }
 
             // Init Forward
-            var method = target.GetType().GetMethod("Init" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
+            var initMethod = target.GetType().GetMethod("Init" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
             // A matching name with the wrong return type is skipped silently rather than reported.
-            if (method != null && method.ReturnType == typeof(BehaveResult))
+            if (initMethod != null && initMethod.ReturnType == typeof(BehaveResult))
             {
-                SetInitForward(id, (TickForward)Delegate.CreateDelegate(typeof(TickForward), target, method));
+                SetInitForward(id, (TickForward)Delegate.CreateDelegate(typeof(TickForward), target, initMethod));
             }
 
             // Tick Forward
-            var method1 = target.GetType().GetMethod("Tick" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
-            if (method1 != null && method1.ReturnType == typeof(BehaveResult))
+            var tickMethod = target.GetType().GetMethod("Tick" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
+            if (tickMethod != null && tickMethod.ReturnType == typeof(BehaveResult))
             {
-                SetTickForward(id, (TickForward)Delegate.CreateDelegate(typeof(TickForward), target, method1));
+                SetTickForward(id, (TickForward)Delegate.CreateDelegate(typeof(TickForward), target, tickMethod));
             }
 
             // Reset Forward
-            var method2 = target.GetType().GetMethod("Reset" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
+            var resetMethod = target.GetType().GetMethod("Reset" + postfix, BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, new Type[] { typeof(Tree) }, null);
             // Reset forwards must return void, unlike Init and Tick forwards, which must return
             // BehaveResult.
-            if (method2 != null && method2.ReturnType == typeof(void))
+            if (resetMethod != null && resetMethod.ReturnType == typeof(void))
             {
-                SetResetForward(id, (ResetForward)Delegate.CreateDelegate(typeof(ResetForward), target, method2));
+                SetResetForward(id, (ResetForward)Delegate.CreateDelegate(typeof(ResetForward), target, resetMethod));
             }
         }
 

@@ -433,7 +433,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 						break;
 					}
 				}
-				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).InitApproachTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
+				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).InitApproachTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
 				{
 					result = Behave.Runtime.BehaveResult.Failure;
 					break;
@@ -447,7 +447,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).TickApproachTargetAction(sender);
+				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).TickApproachTargetAction(sender);
 			}
 			else
 			{
@@ -467,7 +467,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 						break;
 					}
 				}
-				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).InitAcquireTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
+				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).InitAcquireTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
 				{
 					result = Behave.Runtime.BehaveResult.Failure;
 					break;
@@ -479,7 +479,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).TickAcquireTargetAction(sender);
+				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).TickAcquireTargetAction(sender);
 			}
 			else
 			{
@@ -499,7 +499,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 						break;
 					}
 				}
-				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).InitAttackTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
+				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).InitAttackTargetAction(sender) == Behave.Runtime.BehaveResult.Failure)
 				{
 					result = Behave.Runtime.BehaveResult.Failure;
 					break;
@@ -511,7 +511,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).TickAttackTargetAction(sender);
+				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).TickAttackTargetAction(sender);
 			}
 			else
 			{
@@ -531,7 +531,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 						break;
 					}
 				}
-				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).InitValidateTargetAsEnemyAction(sender) == Behave.Runtime.BehaveResult.Failure)
+				else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint && ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).InitValidateTargetAsEnemyAction(sender) == Behave.Runtime.BehaveResult.Failure)
 				{
 					result = Behave.Runtime.BehaveResult.Failure;
 					break;
@@ -543,7 +543,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).TickValidateTargetAsEnemyAction(sender);
+				result = ((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).TickValidateTargetAsEnemyAction(sender);
 			}
 			else
 			{
@@ -591,7 +591,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).ResetApproachTargetAction(sender);
+				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).ResetApproachTargetAction(sender);
 			}
 			else
 			{
@@ -607,7 +607,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).ResetAcquireTargetAction(sender);
+				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).ResetAcquireTargetAction(sender);
 			}
 			else
 			{
@@ -623,7 +623,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).ResetAttackTargetAction(sender);
+				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).ResetAttackTargetAction(sender);
 			}
 			else
 			{
@@ -639,7 +639,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			}
 			else if (sender.ActiveAgent is BAKnightGameBehaveLibrary_DubiousFriendBlueprint)
 			{
-				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)(object)sender.ActiveAgent).ResetValidateTargetAsEnemyAction(sender);
+				((BAKnightGameBehaveLibrary_DubiousFriendBlueprint)sender.ActiveAgent).ResetValidateTargetAsEnemyAction(sender);
 			}
 			else
 			{
@@ -796,8 +796,7 @@ public class BTKnightGameBehaveLibraryT0 : Behave.Runtime.Tree
 			Reset0(sender);
 			return Behave.Runtime.BehaveResult.Success;
 		}
-		Behave.Runtime.BehaveResult resultValue = result;
-		switch (resultValue)
+		switch (result)
 		{
 		// When the first child succeeds, the tree returns Running, so the second child only starts
 		// on the next tick. For example, Tick1 succeeding moves idx0 from 0 to 1 and yields

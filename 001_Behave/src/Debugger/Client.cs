@@ -424,7 +424,7 @@ namespace Behave.Debugger
             
             return m_Overrides[treeID].ToArray();
         }
-        private System.Collections.Generic.Dictionary<int, System.Collections.Generic.HashSet<Override>> m_Overrides = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.HashSet<Override>>();
+        private Dictionary<int, HashSet<Override>> m_Overrides = new Dictionary<int, HashSet<Override>>();
         
         /// <summary>
         /// Adds an override to a tree.
@@ -433,7 +433,7 @@ namespace Behave.Debugger
         /// <param name="newOverride">The override to add.</param>
         public virtual void AddOverride(int treeID, Override newOverride)
         {
-            if (!m_Overrides.ContainsKey(treeID)) m_Overrides[treeID] = new System.Collections.Generic.HashSet<Override>();
+            if (!m_Overrides.ContainsKey(treeID)) m_Overrides[treeID] = new HashSet<Override>();
 
             m_Overrides[treeID].Add(newOverride);
         }
@@ -515,7 +515,7 @@ namespace Behave.Debugger
             // one.
             m_BreakPoints[treeID].Remove(point);
         }
-        private System.Collections.Generic.Dictionary<int, System.Collections.Generic.HashSet<BreakPoint>> m_BreakPoints = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.HashSet<BreakPoint>>();
+        private Dictionary<int, HashSet<BreakPoint>> m_BreakPoints = new Dictionary<int, HashSet<BreakPoint>>();
         
         #endregion
     }

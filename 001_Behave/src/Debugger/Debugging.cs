@@ -152,7 +152,7 @@ namespace Behave.Debugger
                         
                         if (buildSettingsType != null)
                         {
-                            s_PlatformGroupGetter = (MethodInfo)buildSettingsType.GetProperty("selectedBuildTargetGroup").GetGetMethod();
+                            s_PlatformGroupGetter = buildSettingsType.GetProperty("selectedBuildTargetGroup").GetGetMethod();
                             break;
                         }
                     }
@@ -330,19 +330,17 @@ namespace Behave.Debugger
         /// <param name="result">The asynchronous call result.</param>
         private static void OnMonitorConnectThreaded(IAsyncResult result)
         {
+            try
             {
-                try
-                {
-                    // EndAccept must be called for every BeginAccept; it throws once the host is
-                    // closed, which is logged here.
-                    Socket source = s_Host.EndAccept(result);
+                // EndAccept must be called for every BeginAccept; it throws once the host is
+                // closed, which is logged here.
+                Socket source = s_Host.EndAccept(result);
 
-                    Local.AddMonitor(source);
-                }
-                catch (Exception e)
-                {
-                    Resources.LogError("Exception when accepting incoming connection: " + e);
-                }
+                Local.AddMonitor(source);
+            }
+            catch (Exception e)
+            {
+                Resources.LogError("Exception when accepting incoming connection: " + e);
             }
 
             // Another accept is started even when the previous one failed, so a single bad

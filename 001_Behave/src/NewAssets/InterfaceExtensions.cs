@@ -21,7 +21,7 @@ namespace Behave.NewAssets
             }
             else
             {
-                return (MessageContainer.Create(message) as ProtocolMessage).GetBytes();
+                return MessageContainer.Create(message).GetBytes();
             }
         }
 

@@ -172,8 +172,7 @@ namespace Behave.Debugger
 		{
             if (m_AgentReferences.ContainsKey(agentID))
             {
-                var agent = ReferenceToAgent(m_AgentReferences[agentID]);
-                return agent;
+                return ReferenceToAgent(m_AgentReferences[agentID]);
             }
             else
             {
